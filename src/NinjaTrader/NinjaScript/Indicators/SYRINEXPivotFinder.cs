@@ -507,7 +507,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					AddDataSeries((BarsPeriodType)21, barPeriod);
 				}
 				else
-					AddDataSeries(barType, barPeriod);   // add a new data series									
+					AddDataSeries((BarsPeriodType)(int)barType, barPeriod);   // add a new data series									
 			}			
 		}
 
@@ -829,7 +829,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 									Draw.Rectangle(this, "MTFPLZone" + linecount, false, Times[1][i], anchor, v, zoneBottom, Brushes.Transparent, PLColorMTF, ZoneColorOpacityMTF);									
 							}
 							else
-								Draw.Ray(this, "MTFPivotLow" + linecount, Times[1][i], Math.Min(Opens[1][i], Closes[1][i]), v, Math.Min(Opens[1][i], Closes[1][i]), PLColorMTF, PLDashStyleMTF, PLWidthMTF);
+								Draw.Ray(this, "MTFPivotLow" + linecount, Times[1][i], Math.Min(Opens[1][i], Closes[1][i + 1]), v, Math.Min(Opens[1][i], Closes[1][i + 1]), PLColorMTF, PLDashStyleMTF, PLWidthMTF);
 						}
 						
 						PrevLow = Math.Min(Opens[1][i], Opens[1][i + 1]);
