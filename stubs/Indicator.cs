@@ -201,6 +201,12 @@ namespace NinjaTrader.NinjaScript.Indicators
 			Console.WriteLine("Mail to " + to + ": " + subject + Environment.NewLine + text);
 		}
 
+		// There is no output window here, so the text is written to the console.
+		protected void Print(object value)
+		{
+			Console.WriteLine(value);
+		}
+
 		protected void TriggerCustomEvent(Action<object> callback, object state)
 		{
 			callback(state);

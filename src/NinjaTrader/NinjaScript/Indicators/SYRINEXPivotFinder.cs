@@ -555,7 +555,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			GenerateAlert = false;
 
 			 		
-			// Zero means no pivot above has been found yet, so it must not count as a break.
+			// Zero means the last scan found no pivot on that side, so it must not count as a break.
 			if (Close[0] > LastHigh && LastHigh != 0)
 				GenerateAlert = true;
 			
@@ -638,6 +638,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// Check for pivot down 
 			    PrevHigh = Close[0];	
 				linecount = 0;
+				LastHigh = 0;
 
 				// This scans back from the newest bar. A pivot high is an up bar at i + 1 followed
 				// by a down bar at i, whose open is above the current close and above the last
@@ -689,6 +690,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// Check for pivot up
 			    PrevLow = Close[0];	
 				linecount = 0;
+				LastLow = 0;
 
 				for (int i = 0; i < Count - 2; i++)
 				{

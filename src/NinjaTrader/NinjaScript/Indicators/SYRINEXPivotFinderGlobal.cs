@@ -142,6 +142,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 			
 			else if (State == State.Historical)
 			{	
+				if (ChartControl == null)
+					return;
+
 				ChartControl.Dispatcher.InvokeAsync((Action)(() =>
 				{
 					// The state can be reached more than once, so an existing grid stops a second
@@ -228,6 +231,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 								HistoricalButton = null;
 							}	
 
+							UserControlCollection.Remove(myGrid);
                             }
 							
                 }));
@@ -254,12 +258,12 @@ namespace NinjaTrader.NinjaScript.Indicators
 					IsGlobal = false;
 					ProjectionButton.Content							= "      Global Pivots Off      ";
 				    ProjectionButton.Background							= System.Windows.Media.Brushes.Red;
-					DrawPivots();
+					TriggerCustomEvent(o => DrawPivots(), null);
 				} else {
 					IsGlobal = true;
 					ProjectionButton.Content							= "      Global Pivots On      ";
 				    ProjectionButton.Background							= System.Windows.Media.Brushes.Lime;
-					DrawPivots();
+					TriggerCustomEvent(o => DrawPivots(), null);
 				}
 		  	
 		  	}
@@ -303,13 +307,16 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		protected override void OnBarUpdate()
 		{
-			// Any exception from drawing is swallowed, so a failed draw leaves no lines and no
-			// error shown.
+			// Any exception from drawing is written to the output window, so a failed draw that
+			// leaves no lines is shown to the user.
 			try
 			{
 				DrawPivots();
 			}
-			catch {}
+			catch (Exception e)
+			{
+				Print("SYRINEXPivotFinderGlobal could not draw the pivots: " + e.Message);
+			}
 		}
 		
 		
@@ -496,7 +503,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 					}
 				
 				}
-				catch {}
+				catch (Exception e)
+				{
+					// Half-filled levels would raise alerts for lines that are not drawn, so none are
+					// kept, and the error is shown.
+					Array.Clear(LinesAbove, 0 , LinesAbove.Length);
+					Array.Clear(LinesBelow, 0 , LinesBelow.Length);
+					Print("SYRINEXPivotFinderGlobal could not draw the pivots: " + e.Message);
+				}
 				
 			}
 		
