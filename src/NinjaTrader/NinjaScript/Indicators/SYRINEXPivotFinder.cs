@@ -507,7 +507,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					AddDataSeries((BarsPeriodType)21, barPeriod);
 				}
 				else
-					AddDataSeries((BarsPeriodType)(int)barType, barPeriod);   // add a new data series									
+					AddDataSeries((BarsPeriodType)barType, barPeriod);   // add a new data series									
 			}			
 		}
 
@@ -748,8 +748,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 			{
 				// Higher-timeframe rays and zones end at a time seven days after the current
 				// clock, so they extend past the last bar.
-				DateTime v = DateTime.Now;
-				v = v.AddDays(7) ;
+				DateTime endTime = DateTime.Now;
+				endTime = endTime.AddDays(7) ;
 
 				// Check for pivot down 
 			    PrevHigh = Closes[1][0];	
@@ -774,14 +774,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 									// below the higher high, without halving. For example, 4 ticks
 									// at a tick size of 0.25 gives a zone 1.0 deep.
 									anchor = zoneTop - ZoneWidthMTF * TickSize;
-									Draw.Rectangle(this, "MTFPHZone" + linecount, false, Times[1][i], zoneTop, v, anchor, Brushes.Transparent, PHColorMTF, ZoneColorOpacityMTF);
+									Draw.Rectangle(this, "MTFPHZone" + linecount, false, Times[1][i], zoneTop, endTime, anchor, Brushes.Transparent, PHColorMTF, ZoneColorOpacityMTF);
 								}
 								else
-									Draw.Rectangle(this, "MTFPHZone" + linecount, false, Times[1][i], zoneTop, v, anchor, Brushes.Transparent, PHColorMTF, ZoneColorOpacityMTF);
+									Draw.Rectangle(this, "MTFPHZone" + linecount, false, Times[1][i], zoneTop, endTime, anchor, Brushes.Transparent, PHColorMTF, ZoneColorOpacityMTF);
 																
 							}
 							else
-								Draw.Ray(this, "MTFPivotHigh" + linecount, Times[1][i], Math.Max(Opens[1][i], Closes[1][i + 1]), v, Math.Max(Opens[1][i], Closes[1][i + 1]), PHColorMTF, PHDashStyleMTF, PHWidthMTF);
+								Draw.Ray(this, "MTFPivotHigh" + linecount, Times[1][i], Math.Max(Opens[1][i], Closes[1][i + 1]), endTime, Math.Max(Opens[1][i], Closes[1][i + 1]), PHColorMTF, PHDashStyleMTF, PHWidthMTF);
 						}
 						
 						PrevHigh = Math.Max(Opens[1][i], Opens[1][i + 1]);
@@ -825,13 +825,13 @@ namespace NinjaTrader.NinjaScript.Indicators
 									// The low zone rises ZoneWidthMTF ticks from the lower low of
 									// the two bars.
 									anchor = zoneBottom + ZoneWidthMTF * TickSize;
-									Draw.Rectangle(this, "MTFPLZone" + linecount, false, Times[1][i], anchor, v, zoneBottom, Brushes.Transparent, PLColorMTF, ZoneColorOpacityMTF);
+									Draw.Rectangle(this, "MTFPLZone" + linecount, false, Times[1][i], anchor, endTime, zoneBottom, Brushes.Transparent, PLColorMTF, ZoneColorOpacityMTF);
 								}
 								else
-									Draw.Rectangle(this, "MTFPLZone" + linecount, false, Times[1][i], anchor, v, zoneBottom, Brushes.Transparent, PLColorMTF, ZoneColorOpacityMTF);									
+									Draw.Rectangle(this, "MTFPLZone" + linecount, false, Times[1][i], anchor, endTime, zoneBottom, Brushes.Transparent, PLColorMTF, ZoneColorOpacityMTF);									
 							}
 							else
-								Draw.Ray(this, "MTFPivotLow" + linecount, Times[1][i], Math.Min(Opens[1][i], Closes[1][i + 1]), v, Math.Min(Opens[1][i], Closes[1][i + 1]), PLColorMTF, PLDashStyleMTF, PLWidthMTF);
+								Draw.Ray(this, "MTFPivotLow" + linecount, Times[1][i], Math.Min(Opens[1][i], Closes[1][i + 1]), endTime, Math.Min(Opens[1][i], Closes[1][i + 1]), PLColorMTF, PLDashStyleMTF, PLWidthMTF);
 						}
 						
 						PrevLow = Math.Min(Opens[1][i], Opens[1][i + 1]);
@@ -1056,8 +1056,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 			
 			public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) 
 		    {  
-				StandardValuesCollection svc = new StandardValuesCollection(SoundFilesList.Name);
-				return svc;
+				return new StandardValuesCollection(SoundFilesList.Name);
 			}
 
 	    }
