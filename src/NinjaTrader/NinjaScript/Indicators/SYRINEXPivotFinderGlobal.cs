@@ -338,13 +338,10 @@ namespace NinjaTrader.NinjaScript.Indicators
 				
 					
 
-				// These names cross over: the res and rect names on the left come from the Support
-				// properties, and they are passed to the Support rectangles and rays further down.
-				// The two sets stay matched only while each is used where it is used now.
-				string resRayFileName = SupportRayTemplateFile.Replace(".xml","");
-				string supRayFileName = ResistanceRayTemplateFile.Replace(".xml","");
-				string resRectFileName = SupportZoneTemplateFile.Replace(".xml","");
-				string supRectFileName = ResistanceZoneTemplateFile.Replace(".xml","");
+				string supRayFileName = SupportRayTemplateFile.Replace(".xml","");
+				string resRayFileName = ResistanceRayTemplateFile.Replace(".xml","");
+				string supRectFileName = SupportZoneTemplateFile.Replace(".xml","");
+				string resRectFileName = ResistanceZoneTemplateFile.Replace(".xml","");
 
 
 				try	
@@ -409,7 +406,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 								// ZoneWidth 4 and TickSize 0.25 gives a zone down to 104.00, and
 								// that lower edge is the alert level.
 								resZoneStop = pivotResHigh - (ZoneWidth * TickSize);
-                                Draw.Rectangle(this, Tag + "ResistanceZone" + lineCounter, Time[pos], pivotResHigh, endTime, resZoneStop, IsGlobal, supRectFileName);
+                                Draw.Rectangle(this, Tag + "ResistanceZone" + lineCounter, Time[pos], pivotResHigh, endTime, resZoneStop, IsGlobal, resRectFileName);
                                 
 							} else 
 							{
@@ -417,7 +414,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 								// of Open[pos] and Close[pos+1], up to the wick high. The body
 								// edge is stored as the alert level.
 								resZoneStop = pivotResLow;
-                                Draw.Rectangle(this, Tag + "ResistanceZone" + lineCounter, Time[pos], resZoneStop, endTime, pivotResHigh, IsGlobal, supRectFileName);
+                                Draw.Rectangle(this, Tag + "ResistanceZone" + lineCounter, Time[pos], resZoneStop, endTime, pivotResHigh, IsGlobal, resRectFileName);
                                 
 							}
 							
@@ -425,7 +422,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 							
 						}  else {
 						
-                        Draw.Ray(this, Tag + "Resistance" + lineCounter, Time[pos], Math.Max(Open[pos],Close[pos+1]), endTime, Math.Max(Open[pos],Close[pos+1]), IsGlobal, supRayFileName);
+                        Draw.Ray(this, Tag + "Resistance" + lineCounter, Time[pos], Math.Max(Open[pos],Close[pos+1]), endTime, Math.Max(Open[pos],Close[pos+1]), IsGlobal, resRayFileName);
 						
                         LinesAbove[lineCounter] = Math.Max(Open[pos],Close[pos+1]);
 						
@@ -475,11 +472,11 @@ namespace NinjaTrader.NinjaScript.Indicators
 							// a low of 95.00 with ZoneWidth 4 and TickSize 0.25 gives a top of
 							// 96.00.
 							pivotSupLow = pivotSupHigh + (ZoneWidth * TickSize);
-                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, resRectFileName);
+                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, supRectFileName);
                             
 						} else {
 
-                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, resRectFileName);
+                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, supRectFileName);
                             
 							
 						}
@@ -490,7 +487,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					} else {
 
 
-                    Draw.Ray(this, Tag + "Support" + lineCounter, Time[pos], Math.Min(Open[pos], Close[pos+1]), endTime, Math.Min(Open[pos], Close[pos+1]), IsGlobal, resRayFileName);
+                    Draw.Ray(this, Tag + "Support" + lineCounter, Time[pos], Math.Min(Open[pos], Close[pos+1]), endTime, Math.Min(Open[pos], Close[pos+1]), IsGlobal, supRayFileName);
 					
                     LinesBelow[lineCounter] = Math.Min(Open[pos], Close[pos+1]);
 					
