@@ -460,9 +460,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 						}
 					//Rectangle Low
 					if (ShowPivotZones == true) {
-						double pivotSupLow = Math.Min(Open[pos], Close[pos+1]);
-						double pivotSupHigh	= Math.Min(Low[pos], Low[pos+1]);
-						double pivotSupHalf	= (pivotSupLow - pivotSupHigh) / 2;
+						double pivotSupHigh = Math.Min(Open[pos], Close[pos+1]);
+						double pivotSupLow	= Math.Min(Low[pos], Low[pos+1]);
+						double pivotSupHalf	= (pivotSupHigh - pivotSupLow) / 2;
 						double pivotSupCL	= Math.Min(Open[pos], Close[pos+1]);
                     	
 						if (ZoneWidth > 0)
@@ -471,18 +471,18 @@ namespace NinjaTrader.NinjaScript.Indicators
 							// many ticks, and that top edge becomes the alert level. For example,
 							// a low of 95.00 with ZoneWidth 4 and TickSize 0.25 gives a top of
 							// 96.00.
-							pivotSupLow = pivotSupHigh + (ZoneWidth * TickSize);
-                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, supRectFileName);
+							pivotSupHigh = pivotSupLow + (ZoneWidth * TickSize);
+                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupHigh, endTime, pivotSupLow, IsGlobal, supRectFileName);
                             
 						} else {
 
-                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupLow, endTime, pivotSupHigh, IsGlobal, supRectFileName);
+                            Draw.Rectangle(this, Tag + "SupportZone" + lineCounter, Time[pos], pivotSupHigh, endTime, pivotSupLow, IsGlobal, supRectFileName);
                             
 							
 						}
 						
 					
-						LinesBelow[lineCounter] = pivotSupLow;
+						LinesBelow[lineCounter] = pivotSupHigh;
 						
 					} else {
 
