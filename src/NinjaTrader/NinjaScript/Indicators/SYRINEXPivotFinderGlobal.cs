@@ -365,8 +365,6 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// so they reach into future space on the chart.
 				DateTime endTime = DateTime.Now;
 				endTime = endTime.AddDays(7);
-				DateTime startTime = DateTime.Now;
-				startTime = startTime.AddMinutes(30);
 								
 				Array.Clear(LinesAbove, 0 , LinesAbove.Length);	
 				lastRes = Close[0];
@@ -396,8 +394,6 @@ namespace NinjaTrader.NinjaScript.Indicators
 						{
 							double pivotResHigh	= Math.Max(High[pos], High[pos+1]);
 							double pivotResLow	= Math.Max(Open[pos], Close[pos+1]);
-							double pivotResHalf	= (pivotResHigh - pivotResLow) / 2;
-							double pivotResCL	= Math.Max(Open[pos], Close[pos+1]);
 							double resZoneStop = 0.0;
 							if (ZoneWidth > 0)
 							{
@@ -462,8 +458,6 @@ namespace NinjaTrader.NinjaScript.Indicators
 					if (ShowPivotZones == true) {
 						double pivotSupHigh = Math.Min(Open[pos], Close[pos+1]);
 						double pivotSupLow	= Math.Min(Low[pos], Low[pos+1]);
-						double pivotSupHalf	= (pivotSupHigh - pivotSupLow) / 2;
-						double pivotSupCL	= Math.Min(Open[pos], Close[pos+1]);
                     	
 						if (ZoneWidth > 0)
 						{
@@ -844,9 +838,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 			public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 			{
-				StandardValuesCollection svc = new
-				StandardValuesCollection(RayTemplatesList.Name);
-				return svc;
+				return new StandardValuesCollection(RayTemplatesList.Name);
 			}
 		}
 
@@ -889,9 +881,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 			public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 			{
-				StandardValuesCollection svc = new
-				StandardValuesCollection(RectangleTemplatesList.Name);
-				return svc;
+				return new StandardValuesCollection(RectangleTemplatesList.Name);
 			}
 		}
 
@@ -930,9 +920,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 			public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 			{
-				StandardValuesCollection svc = new 
-				StandardValuesCollection(SoundFilesList.Name);
-				return svc;
+				return new StandardValuesCollection(SoundFilesList.Name);
 			}
 		}
 		#region SoundFilesConverter
